@@ -19,7 +19,7 @@ public class RaceScene
     public RaceManager raceManager;
 
     /// <summary>Stores level and car as the main menu does, builds the scene and loads it.</summary>
-    public RaceScene(int level, int car, params float[] aiSpeeds)
+    public RaceScene(int level, int car)
     {
         PlayerPrefs.SetInt("Level", level);
         PlayerPrefs.SetInt("Car", car);
@@ -52,7 +52,7 @@ public class RaceScene
         for (int n = 0; n < 6; n++)
         {
             aiCars[n] = Make("AI" + (n + 1), null, true, grid[n].transform.position, "Vehicl");
-            aiCars[n].AddComponent<RCCAICarController>().speed = aiSpeeds.Length == 6 ? aiSpeeds[n] : 30 + 2 * n;
+            aiCars[n].AddComponent<RCCAICarController>().speed = 30 + 2 * n;
             aiCars[n].AddComponent<Car>();
             Make("AI" + (n + 1) + "Body", aiCars[n], true, grid[n].transform.position, "AI" + (n + 1)).AddComponent<Collider>();
         }
