@@ -58,6 +58,10 @@ public class RaceScene
         }
 
         Material road = new Material { name = "Road" };
+        // The scene's assets, shared by the four cars' GamePlay.
+        Material[] grounds = new[] { "Snow", "Desert", "Green" }.Select(name => new Material { name = name }).ToArray();
+        Texture[] roads = grounds.Select(m => new Texture { name = m.name }).ToArray();
+        Material[] skies = new[] { "NightSky", "RainSky", "SnowSky" }.Select(name => new Material { name = name }).ToArray();
         GameObject wall = Make("Wall");
         GameObject[] walls = new[] { "WallCurve", "WallTunnel", "WallTunnel2" }.Select(name => Make(name, wall)).ToArray();
         foreach (GameObject piece in walls) piece.AddComponent<MeshRenderer>();
@@ -77,11 +81,11 @@ public class RaceScene
             build.AICars = aiCars.Select(a => a.transform).ToArray();
             (build.wayPointL1, build.wayPointL2, build.wayPointL3, build.wayPointL4) = (routes[0], routes[1], routes[2], routes[3]);
             build.LevelThreePosition = build.LevelFivePosition = build.LevelNinePosition = grid;
-            (build.snow, build.desert, build.green) = (new Material { name = "Snow" }, new Material { name = "Desert" }, new Material { name = "Green" });
+            (build.snow, build.desert, build.green) = (grounds[0], grounds[1], grounds[2]);
             (build.wallCruve, build.wallTunnel, build.wallTunnel2, build.wall) = (walls[0], walls[1], walls[2], wall);
             (build.roadPath, build.dirLight) = (road, sun);
-            (build.snowTex, build.desertTex, build.greenTex) = (new Texture { name = "Snow" }, new Texture { name = "Desert" }, new Texture { name = "Green" });
-            (build.NightSky, build.rainSky, build.snowSky) = (new Material { name = "NightSky" }, new Material { name = "RainSky" }, new Material { name = "SnowSky" });
+            (build.snowTex, build.desertTex, build.greenTex) = (roads[0], roads[1], roads[2]);
+            (build.NightSky, build.rainSky, build.snowSky) = (skies[0], skies[1], skies[2]);
 
             PlayerPosition race = c.AddComponent<PlayerPosition>();
             (race.LevelComplete, race.LevelFail, race.MedalImage, race.NextLevelButton) = (levelComplete, levelFail, medalImage, nextLevel);

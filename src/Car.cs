@@ -10,12 +10,12 @@ public class Car : MonoBehaviour {
     /// waypoints; cars with equal counts keep their order in allCars, so places are unique.
     /// </summary>
     public int GetCarPosition (Car[] allCars) {
-        int position = 1;
+        int position = 1, passed = WaypointsPassed();
         bool before = true;
         foreach (Car other in allCars) {
             if (other == this) {
                 before = false;
-            } else if (other.WaypointsPassed() > WaypointsPassed() || (before && other.WaypointsPassed() == WaypointsPassed())) {
+            } else if (other.WaypointsPassed() > passed || (before && other.WaypointsPassed() == passed)) {
                 position++;
             }
         }
