@@ -117,7 +117,7 @@ public class RaceScene
         CamRotation intro = Make("IntroCamera", null, true, OnLoop(0) + new Vector3(0, 10, -30)).AddComponent<CamRotation>();
         (intro.target, intro.AICars, intro.startGamePanel, intro.StartImage) = (startLine, aiCars, startPanel, countdown);
         intro.img = countdown.AddComponent<Image>();
-        (intro.img1, intro.img2, intro.img3) = (new Sprite { name = "1" }, new Sprite { name = "2" }, new Sprite { name = "Go" });
+        (intro.img1, intro.img2, intro.img3) = (new Sprite { name = "2" }, new Sprite { name = "1" }, new Sprite { name = "Go" });
 
         // Two checkpoints on the loop, a quarter and three quarters round; each enables the
         // other's marker.

@@ -12,8 +12,8 @@ public class CamRotation : MonoBehaviour {
     public GameObject[] AICars;
     public GameObject startGamePanel;//Panel
     public Image img;//"2,1,GO"
-    public Sprite img1;//1
-    public Sprite img2;//2
+    public Sprite img1;//2
+    public Sprite img2;//1
     public Sprite img3;//Go
     public GameObject StartImage;//Image
 	// Use this for initialization

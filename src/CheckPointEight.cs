@@ -68,4 +68,15 @@ public class CheckPointEight : MonoBehaviour {
             Checkpoint.SetActive(true);
         }
     }
+
+    /// <summary>
+    /// The counts are static and outlive the scene, so they restart when it unloads, ready for the
+    /// next race.
+    /// </summary>
+    private void OnDestroy()
+    {
+        rank = 0;
+        i = 0;
+        j = 0;
+    }
 }

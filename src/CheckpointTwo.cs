@@ -80,4 +80,15 @@ public class CheckPointTwo : MonoBehaviour
             Checkpoint.SetActive(true);
         }
     }
+
+    /// <summary>
+    /// The counts are static and outlive the scene, so they restart when it unloads, ready for the
+    /// next race.
+    /// </summary>
+    private void OnDestroy()
+    {
+        rank = 0;
+        i = 0;
+        j = 0;
+    }
 }

@@ -86,7 +86,7 @@ namespace UnityEngine
 
     public class Component : Object
     {
-        bool awoken;
+        internal bool awoken;
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
@@ -469,6 +469,7 @@ namespace UnityEngine
         static void Remove(GameObject gameObject)
         {
             scene.Remove(gameObject);
+            foreach (Component component in gameObject.components.Where(c => c.awoken)) Send(component, "OnDestroy");
             routines.RemoveAll(r => r.owner.gameObject == gameObject);
             foreach (Transform child in gameObject.transform.children) Remove(child.gameObject);
         }

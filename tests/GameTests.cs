@@ -47,7 +47,7 @@ public class GameTests
         Assert.NotNull(GameObject.Find("RCCMainCamera"));
         Assert.True(scene.countdown.activeSelf);
         Image image = scene.countdown.GetComponent<Image>();
-        foreach (string sprite in new[] { "1", "2", "Go" })
+        foreach (string sprite in new[] { "2", "1", "Go" })
         {
             Engine.Run(1);
             Assert.Equal(sprite, image.sprite.name);
@@ -73,20 +73,30 @@ public class GameTests
     {
         // The counts are static; a fresh run of the program starts them at 0.
         foreach (FieldInfo count in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic)) count.SetValue(null, 0);
-        var trigger = new GameObject("Checkpoint");
-        Collider area = trigger.AddComponent<Collider>();
-        (area.isTrigger, area.radius) = (true, 5);
-        dynamic checkpoint = typeof(GameObject).GetMethod("AddComponent").MakeGenericMethod(type).Invoke(trigger, null);
         Text pos = new GameObject("Position").AddComponent<Text>();
         GameObject end = new GameObject("End"), start = new GameObject("Start");
-        end.SetActive(false);
-        (checkpoint.pos, checkpoint.Checkpoint, checkpoint.Checkpoint2) = (pos, end, start);
-
-        void Enter(string tag)
+        GameObject Build()
         {
-            new GameObject(tag) { tag = tag }.AddComponent<Collider>();
-            Engine.Frame(0.02f);
+            var trigger = new GameObject("Checkpoint");
+            Collider area = trigger.AddComponent<Collider>();
+            (area.isTrigger, area.radius) = (true, 5);
+            dynamic checkpoint = typeof(GameObject).GetMethod("AddComponent").MakeGenericMethod(type).Invoke(trigger, null);
+            (checkpoint.pos, checkpoint.Checkpoint, checkpoint.Checkpoint2) = (pos, end, start);
+            return trigger;
         }
+        GameObject Enter(string tag)
+        {
+            var car = new GameObject(tag) { tag = tag };
+            car.AddComponent<Collider>();
+            Engine.Frame(0.02f);
+            return car;
+        }
+
+        // A race left in mid-round unloads its scene; the reloaded checkpoint counts from 0.
+        foreach (GameObject unloaded in new[] { Build(), Enter("AI1"), Enter("AI2") }) Object.Destroy(unloaded);
+        Engine.Frame(0.02f);
+        Build();
+        end.SetActive(false);
         Enter("Untagged");
         Assert.True(end.activeSelf);
         foreach (string tag in new[] { "AI1", "AI2", "Player" }) Enter(tag);
