@@ -37,14 +37,14 @@ public class PlayerPosition : MonoBehaviour
 	public int nextWaypointPassRadius = 40;
 	private NavMeshAgent navigator;
 	private GameObject navigatorObject;
-	private float resltMAg;
+	private float resultMag;
 	bool increAded = false;
 	bool increAded1 = false;
 	bool increAded2 = false;
 	bool increAded3 = false;
 	bool increAded4 = false;
 	bool increAded5 = false;
-	private bool wrongShwon;
+	private bool wrongShown;
 	bool Ads;
 	void Start () {
         Unlocklevel = false;
@@ -192,7 +192,7 @@ public class PlayerPosition : MonoBehaviour
 		if (waypointPos.magnitude < this.nextWaypointPassRadius) {
 			this.currentWaypoint++;
 			totalWaypointPassed++;
-			wrongShwon = false;
+			wrongShown = false;
             // Wrapping to the first waypoint counts one completed lap in i.
             if (this.currentWaypoint >= this.waypointsContainer.waypoints.Count) {
 				this.currentWaypoint = 0;
@@ -229,7 +229,7 @@ public class PlayerPosition : MonoBehaviour
             ShowUnityAd();
             Time.timeScale = 0f;
         } else if (i == lap && posi > 3 ) {
-			ShowHezAp ();
+			ShowHeyzapAd ();
 			rank.text = posi.ToString ();
             LevelFail.SetActive(true);
 			Time.timeScale = 0f;
@@ -258,14 +258,14 @@ public class PlayerPosition : MonoBehaviour
 
 
     void ShowUnityAd() {
-        // Ads is shared with ShowHezAp, so one race shows at most one ad.
+        // Ads is shared with ShowHeyzapAd, so one race shows at most one ad.
         if (Ads == false) {
             AdsManager.Instance.ShowUnityAdd();
             Ads = true;
         }
         
     }
-    void ShowHezAp() {
+    void ShowHeyzapAd() {
         if (Ads == false) {
             AdsManager.Instance.ShowHeyzappadd();
             Ads = true;
